@@ -1,5 +1,6 @@
 namespace Voodoo.Data
 {
+    using System;
     using Vodoo;
 
     /// <summary>

@@ -1,5 +1,5 @@
 using System.Data.Linq;
-using System.Linq.Dynamic;
+using System.Linq.Dynamic.Core;
 using System.Linq;
 using System;
 using System.Linq.Expressions;

@@ -3,7 +3,7 @@ namespace Voodoo.Data
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using System.Linq.Dynamic;
+    using System.Linq.Dynamic.Core;
     using System.Data.Linq;
     using Voodoo;
     using System.Linq.Expressions;
@@ -12,7 +12,6 @@ namespace Voodoo.Data
     using System.Data.Linq.Mapping;
     using Vodoo;
     using Vodoo.Interfaces;
-    using Vodoo.Configuration;
 
     /// <summary>
     /// Repository for LINQ 2 SQL (Traditional Repository pattern)

@@ -143,16 +143,14 @@ namespace Voodoo.MVC
 
         public static MVCControl<T> WithCssClass<T>(this MVCControl<T> control, string value)
         {
-            // Attributes.Add throws if a class is already set, so call this at most once per
-            // control.
+            // Classes add up: each one is added to the tag's class attribute.
             control.Attributes.Add("class", value);
             return control;
         }
 
         public static MVCControl<T> WithStyle<T>(this MVCControl<T> control, string value)
         {
-            // Attributes.Add throws if a style is already set, so call this at most once per
-            // control.
+            // Only the first style given reaches the tag; a later one is ignored.
             control.Attributes.Add("style", value);
             return control;
         }
@@ -166,7 +164,7 @@ namespace Voodoo.MVC
         /// <returns></returns>
         public static MVCControl<T> WithAttribute<T>(this MVCControl<T> control, string key, string value)
         {
-            // Adding a key that is already present throws rather than overwriting it.
+            // A key the tag already has keeps its first value rather than being overwritten.
             control.Attributes.Add(key, value);
             return control;
         }

@@ -367,11 +367,11 @@ namespace System
         [DebuggerStepThrough]
         public static bool ToBoolean(this byte o)
         {
-            // Zero maps to true here and any other byte to false.
+            // Zero maps to false and any other byte to true.
             if (o == (byte)0)
-                return true;
-            else
                 return false;
+            else
+                return true;
         }
 
         [DebuggerStepThrough]

@@ -126,10 +126,10 @@ namespace Voodoo {
         public string Path { get; set; }
 
         /// <summary>
-        /// These defaults (pageSize 0, startRow 20) differ from the parameterless constructor. new
-        /// PagingOptions() with no arguments binds to the parameterless one.
+        /// These defaults match the parameterless constructor. new PagingOptions() with no
+        /// arguments binds to the parameterless one.
         /// </summary>
-        public PagingOptions(string sort = null, int pageSize = 0, int startRow = 20, bool withPaging = true) {
+        public PagingOptions(string sort = null, int pageSize = 20, int startRow = 0, bool withPaging = true) {
             Sort = sort;
             PageSize = pageSize;
             StartRow = startRow;

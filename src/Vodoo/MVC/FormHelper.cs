@@ -27,13 +27,14 @@ namespace Vodoo.MVC
         public bool IsAjax { get; set; }
         public FormHelper() { }
         /// <summary>
-        /// SetFormData replaces PagingOptions, so the sort set here does not carry over. Its final
-        /// fallback reads DefaultSortOrder, which this constructor does not set.
+        /// SetFormData replaces PagingOptions, so the sort set here does not carry over; its final
+        /// fallback reads DefaultSortOrder, which this constructor sets as well.
         /// </summary>
         public FormHelper(string defaultSortOrder)
         {
             this.PagingOptions = PagingOptions.Default;
             this.PagingOptions.Sort = defaultSortOrder;
+            this.DefaultSortOrder = defaultSortOrder;
         }
         /// <summary>
         /// Builds a new dictionary on each get from the current PagingOptions.
@@ -67,7 +68,8 @@ namespace Vodoo.MVC
             this.PagingOptions.StartRow = values.GetValue("PagingOptions.StartRow").ToSafeInt();
             var displayValue = values.GetValue("PagingOptions.DisplayValue");
             var specificPage = int.MinValue;
-            Int32.TryParse(displayValue, out specificPage);
+            if (!Int32.TryParse(displayValue, out specificPage))
+                specificPage = int.MinValue;
             this.PagingOptions.PageSize = values.GetValue("PagingOptions.PageSize").ToSafeInt();
             this.PagingOptions.Sort = values.GetValue("PagingOptions.Sort").ToSafeString();
             this.PagingOptions.Filter = values.GetValue("PagingOptions.Filter").ToSafeString();

@@ -19,7 +19,7 @@ namespace Voodoo.Data
             // Zero counts as existing, so an entity with id 0 is marked modified rather than
             // added.
             if (id >= 0) 
-                state.SetModified();
+                state.ChangeState(System.Data.EntityState.Modified);
             else
                 state.ChangeState(System.Data.EntityState.Added);
          }

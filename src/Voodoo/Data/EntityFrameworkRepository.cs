@@ -184,12 +184,11 @@ namespace Voodoo.Data
             // after the call.
             if (string.IsNullOrEmpty(options.Sort))
                 options.Sort = this.DefaultSortOrder;
-            // This check runs even when paging is off, so an unsorted query without paging still
-            // throws.
-            if (string.IsNullOrEmpty(options.Sort))
-                throw new Exception("Entity framework requires that a sort order be set when using paging.");
             if (options.WithPaging)
             {
+                // Skip needs an ordered query, so paging without a sort order throws.
+                if (string.IsNullOrEmpty(options.Sort))
+                    throw new Exception("Entity framework requires that a sort order be set when using paging.");
                 // The count is taken on the filtered query before sorting and paging, so
                 // TotalRecords is the full match count.
                 entities.TotalRecords = items.Count();

@@ -65,7 +65,7 @@ namespace System
 			else
 				ser = new DataContractSerializer(ObjType, extraTypes);
 			MemoryStream memStream = new MemoryStream();
-			XmlTextWriter xmlWriter = new XmlTextWriter(memStream, System.Text.Encoding.UTF8);
+			XmlTextWriter xmlWriter = new XmlTextWriter(memStream, new System.Text.UTF8Encoding(false));
 			xmlWriter.Namespaces = true;
 			ser.WriteObject(xmlWriter, Obj);
 			xmlWriter.Close();
@@ -121,7 +121,7 @@ namespace System
 			else
 				ser = new XmlSerializer(ObjType, extraTypes);
 			MemoryStream memStream = new MemoryStream();
-			XmlTextWriter xmlWriter = new XmlTextWriter(memStream, System.Text.Encoding.UTF8);
+			XmlTextWriter xmlWriter = new XmlTextWriter(memStream, new System.Text.UTF8Encoding(false));
 			xmlWriter.Namespaces = true;
 			ser.Serialize(xmlWriter, Obj);
 			xmlWriter.Close();

@@ -31,7 +31,8 @@ namespace Voodoo.Data
 
 		public static string GetName<T>(this T type, Expression<Func<T, object>> expr)
 		{
-			var body = (MemberExpression)expr.Body;
+			// A value type member comes wrapped in a Convert to object.
+			var body = (MemberExpression)(expr.Body is UnaryExpression ? ((UnaryExpression)expr.Body).Operand : expr.Body);
 			return body.Member.Name;
 		}
 

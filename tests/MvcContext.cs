@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Web;
 using System.Web.Mvc;
@@ -7,6 +8,23 @@ namespace Voodoo.Tests
 {
     public class HomeController : Controller
     {
+    }
+
+    public enum Role { Admin, PowerUser }
+
+    [Serializable]
+    public class Address
+    {
+        public string City { get; set; }
+    }
+
+    [Serializable]
+    public class Person
+    {
+        public string Name { get; set; }
+        public int Age { get; set; }
+        public Role Role { get; set; }
+        public Address Address { get; set; }
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.Serialization;
@@ -24,6 +25,7 @@ namespace Voodoo.Tests
             Assert.Equal("Name", new Person().GetName(p => p.Name));
             Assert.Equal("Age", new Person().GetName(p => p.Age));
             Assert.Equal("Go", new { Go = (Action)null }.GetMethod(x => x.Go));
+            Assert.Equal("Clear", new List<int>().GetMethod(l => l.Clear));
         }
 
         [Fact]

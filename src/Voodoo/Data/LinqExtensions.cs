@@ -38,6 +38,10 @@ namespace Voodoo.Data
 
 		public static string GetMethod<T>(this T type, Expression<Func<T, Action>> expr)
 		{
+			// A method group comes as a Convert around a delegate-creating call that holds the MethodInfo as a constant.
+			var call = expr.Body is UnaryExpression ? (MethodCallExpression)((UnaryExpression)expr.Body).Operand : null;
+			if (call != null)
+				return new[] { call.Object }.Concat(call.Arguments).OfType<ConstantExpression>().Select(c => c.Value).OfType<System.Reflection.MethodInfo>().First().Name;
 			var body = (MemberExpression)expr.Body;
 			return body.Member.Name;
 		}

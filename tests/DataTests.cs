@@ -25,7 +25,6 @@ namespace Voodoo.Tests
             return new EntityFrameworkRepository<T, ShopContext>(context);
         }
 
-        // LoadWith may be set only before a context's first query, so each call gets its own.
         static LinqToSqlRepository<Customer, DataContext> Linq(string file)
         {
             return new LinqToSqlRepository<Customer, DataContext>(ShopDatabase.Linq(file));
@@ -83,9 +82,10 @@ namespace Voodoo.Tests
             var customers = new LinqToSqlRepository<Customer, DataContext>(context);
             customers.Insert(new Customer { Name = "Dee" });
             customers.Delete(customers.First(c => c.Name == "Cid"));
-            var bob = new Customer { Id = 2, Name = "Bob" };
-            customers.Update(bob);
-            bob.Name = "Bobby";
+            // Load options given after the context's first query still answer.
+            Assert.Equal(2, customers.First(c => c.Name == "Ann", c => c.Orders).Orders.Count);
+            // Values posted before Update are written.
+            customers.Update(new Customer { Id = 2, Name = "Bobby" });
             context.SubmitChanges();
             Assert.Equal(new[] { "Ann", "Bobby", "Dee" }, Linq(file).Query().OrderBy(c => c.Name).Select(c => c.Name));
         }

@@ -86,8 +86,10 @@ namespace Voodoo.Data
                     dlo.LoadWith<TEntity>(exp);
                 }
                 // This replaces the context's load options for every later query on this context,
-                // not just this one.
-                ctx.LoadOptions = dlo;
+                // not just this one. A context that has already returned results refuses them and
+                // keeps its own; the associations then load when first read.
+                try { ctx.LoadOptions = dlo; }
+                catch (Exception) { }
             }
             return query;
         }
@@ -121,9 +123,10 @@ namespace Voodoo.Data
 
         public virtual void Update(TEntity entity)
         {
-            // Attach only registers the entity with the context; changes reach the database when
-            // the context submits.
+            // Attach registers the entity, and Refresh reads its stored values as the original
+            // ones, so the members that differ are written when the context submits.
             this.objectSet.Attach(entity);
+            this.ctx.Refresh(System.Data.Linq.RefreshMode.KeepCurrentValues, entity);
         }
 
 

@@ -16,10 +16,10 @@ namespace Voodoo.Tests
         {
             Assert.Equal("a", " a ".ToSafeString());
             Assert.Equal("", ((object)null).ToSafeString());
-            Assert.Equal(new[] { 5, 0, 1 }, new[] { "5".ToSafeInt(), "x".ToSafeInt(), Role.PowerUser.ToSafeInt() });
+            Assert.Equal(new[] { 5, 0, 1, 1 }, new[] { "5".ToSafeInt(), "x".ToSafeInt(), Role.PowerUser.ToSafeInt(), Level.High.ToSafeInt() });
             Assert.Equal(new long[] { 9, 1, 0 }, new[] { "9".ToSafeLong(), Role.PowerUser.ToSafelong(), ((object)null).ToSafeLong() });
             Assert.Equal(new short[] { 3, 0 }, new[] { "3".ToSafeShort(), "70000".ToSafeShort() });
-            Assert.Equal(new byte[] { 1, 0, 1, 7 }, new[] { true.ToSafeByte(), false.ToSafeByte(), Role.PowerUser.ToSafeByte(), "7".ToSafeByte() });
+            Assert.Equal(new byte[] { 1, 0, 1, 1, 7 }, new[] { true.ToSafeByte(), false.ToSafeByte(), Role.PowerUser.ToSafeByte(), Level.High.ToSafeByte(), "7".ToSafeByte() });
             Assert.Equal(2.5m, "2.5".ToSafeDecimal());
             Assert.Equal(0d, "x".ToSafeDouble());
             Assert.True("TRUE".ToSafeBool());
@@ -101,6 +101,12 @@ namespace Voodoo.Tests
             Assert.StartsWith("<PagingOptions", new PagingOptions().ToDataContractXml());
         }
 
+        class Faulty
+        {
+            public Address Address { get { throw new InvalidOperationException(); } }
+            public string Name { get { return "Ann"; } }
+        }
+
         [Fact]
         public void PrintObjectGraphWritesEachLeafToDebug()
         {
@@ -112,13 +118,15 @@ namespace Voodoo.Tests
                 new Person { Name = "Ann", Age = 42, Role = Role.PowerUser, Address = new Address { City = "Oslo" } }.PrintObjectGraph();
                 new Person().PrintObjectGraph();
                 ((object)null).PrintObjectGraph();
+                // A getter that throws drops only its own branch.
+                new Faulty().PrintObjectGraph();
             }
             finally
             {
                 Debug.Listeners.Remove(listener);
             }
             var lines = output.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-            Assert.Equal(new[] { "Name=Ann", "Age=42", "Role=PowerUser", "Address.City=Oslo", "Name=NULL", "Age=0", "Role=Admin", "Address.City=NULL", "NULL" }, lines);
+            Assert.Equal(new[] { "Name=Ann", "Age=42", "Role=PowerUser", "Address.City=Oslo", "Name=NULL", "Age=0", "Role=Admin", "Address.City=NULL", "NULL", "Name=Ann" }, lines);
         }
 
         [Fact]

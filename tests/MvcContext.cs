@@ -12,6 +12,8 @@ namespace Voodoo.Tests
 
     public enum Role { Admin, PowerUser }
 
+    public enum Level : byte { Low, High }
+
     [Serializable]
     public class Address
     {

@@ -100,7 +100,7 @@ namespace Voodoo.Tests
             Assert.Equal("Name", name.GetHeaderValue());
             Assert.True(name.HasHeader);
             var sort = TextEncoder.Base64Encode("Name");
-            Assert.Equal(string.Format(" name = 'Sort_{0}' id='Sort_{0}' value='Sort_{0}'  ", sort), name.GetHeaderAttributes().ToString());
+            Assert.Equal(string.Format(" name = 'Sort_{0}' id='Sort_{0}' value='Sort_{0}' decoration='up' ", sort), name.GetHeaderAttributes().ToString());
             Assert.Equal("<span  >Ann</span>", name.GetValueCell(Ann).ToString());
             name.Build();
             Assert.Equal("width:25%", name.Attributes.Single().Value);
@@ -114,7 +114,7 @@ namespace Voodoo.Tests
             Assert.Equal("<span  >Oslo</span>", city.GetValueCell(Ann).ToString());
 
             Assert.Equal("<span  >1-2</span>", columns.For("{0}-{1}", 1, 2).GetValueCell(Ann).ToString());
-            Assert.Equal("<span  ><a href='/'>Home</a></span>", columns.For("Home", "<a href='/'>Home</a>").GetValueCell(Ann).ToString());
+            Assert.Equal("<span  ><a href='/'>Home</a></span>", columns.For("Home", "/").GetValueCell(Ann).ToString());
             Assert.Equal("<span  ><a href='/go'>Go</a></span>", columns.ForRedirect("Go", "/go").GetValueCell(Ann).ToString());
             Assert.False(columns.ForRedirect("Go", "/go").HasHeader);
             Assert.Equal(6, columns.Count);
@@ -174,10 +174,15 @@ namespace Voodoo.Tests
             Role role;
             Assert.True(MVCExtensions.TryParse(Role.Admin, "1", out role));
             Assert.Equal(Role.PowerUser, role);
-            Assert.False(MVCExtensions.TryParse(Role.Admin, "PowerUser", out role));
-            var json = new PagingOptions("Name").ToJSON();
-            Assert.Contains("\"Sort\":\"Name\"", json);
-            Assert.Equal("Name", ((PagingOptions)new PagingOptions().FromJSON(json)).Sort);
+            Assert.True(MVCExtensions.TryParse(Role.Admin, "PowerUser", out role));
+            Assert.Equal(Role.PowerUser, role);
+            Assert.False(MVCExtensions.TryParse(Role.Admin, "Nobody", out role));
+            Level level;
+            Assert.True(MVCExtensions.TryParse(Level.Low, "1", out level));
+            Assert.Equal(Level.High, level);
+            var json = new PagingOptions("Nåme").ToJSON();
+            Assert.Contains("\"Sort\":\"Nåme\"", json);
+            Assert.Equal("Nåme", ((PagingOptions)new PagingOptions().FromJSON(json)).Sort);
         }
     }
 }

@@ -52,19 +52,20 @@ namespace System {
                 if (!memberType.isPrimitive() && !subPi.PropertyType.ToString().ToLower().Contains("system.data.metadata")) {
                     // A getter or nested walk that throws drops only that branch; the walk
                     // continues with the next property.
+                    object member = null;
                     try {
                         if (o != null)
-                            list.AddRange(GetValues(memberType, prefix + subPi.Name + ".", subPi.GetValue(o, null)));
+                            list.AddRange(GetValues(memberType, prefix + subPi.Name + ".", member = subPi.GetValue(o, null)));
                     }
                     catch {
                     }
 
                     // Entity collections also list their type name and walk each element with an
                     // index in the prefix, e.g. "Orders[0].Id=5".
-                    if (o != null && subPi.GetValue(o, null) != null &&
-                        subPi.GetValue(o, null).GetType().ToString().Contains("System.Data.Objects.DataClasses.EntityCollection")) {
+                    if (member != null &&
+                        member.GetType().ToString().Contains("System.Data.Objects.DataClasses.EntityCollection")) {
                         int i = 0;
-                        IEnumerable collection = (IEnumerable)subPi.GetValue(o, null);
+                        IEnumerable collection = (IEnumerable)member;
                         if (collection != null)
                             list.Add(collection.GetType().ToString());
                         foreach (object subObject in collection) {

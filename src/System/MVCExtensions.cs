@@ -37,13 +37,18 @@ namespace System
             int enumValue;
             if (int.TryParse(valueToParse, out enumValue))
             {
-                if (Enum.IsDefined(typeof(T), enumValue))
+                // ToObject converts the number to the enum's own underlying type.
+                object value = Enum.ToObject(typeof(T), enumValue);
+                if (Enum.IsDefined(typeof(T), value))
                 {
-                    // Boxing an int and casting to T only works when the enum's underlying type is
-                    // int; otherwise this throws.
-                    returnValue = (T)(object)enumValue;
+                    returnValue = (T)value;
                     return true;
                 }
+            }
+            else if (valueToParse != null && Enum.IsDefined(typeof(T), valueToParse))
+            {
+                returnValue = (T)Enum.Parse(typeof(T), valueToParse);
+                return true;
             }
             return false;
         }
@@ -53,9 +58,8 @@ namespace System
             DataContractJsonSerializer serializer = new DataContractJsonSerializer(obj.GetType());
             MemoryStream ms = new MemoryStream();
             serializer.WriteObject(ms, obj);
-            // Encoding.Default is the machine's ANSI code page, while the serializer writes UTF-8,
-            // so non-ASCII characters can come out garbled.
-            string jsonString = Encoding.Default.GetString(ms.ToArray());
+            // The serializer writes UTF-8.
+            string jsonString = Encoding.UTF8.GetString(ms.ToArray());
             return jsonString;
         }
 

@@ -202,7 +202,7 @@ namespace System
             if (o == null)
                 return ret;
             else if (o.GetType().IsEnum)
-                return (int)o;
+                return Convert.ToInt32(o);
             int.TryParse(o.ToSafeString(), out ret);
             return ret;
         }
@@ -214,9 +214,8 @@ namespace System
                 return string.Empty;
             DateTime ret = DateTime.MinValue;
             DateTime.TryParse(o.ToSafeString(), out ret);
-            // The culture-formatted date is compared with a US-style string, so this match only
-            // happens in cultures that format dates as month/day/year.
-            if (ret == DateTime.MinValue || ret.ToShortDateString().Trim() == "12/31/1899")
+            // The empty date shows as an empty string whatever its time of day.
+            if (ret == DateTime.MinValue || ret.Date == EmptyDate)
                 return string.Empty;
             else
                 return ret.ToShortDateString();
@@ -323,7 +322,7 @@ namespace System
                 return 0;
             long ret = 0;
             if (o.GetType().IsEnum)
-                return (int)o;
+                return Convert.ToInt64(o);
             long.TryParse(o.ToSafeString(), out ret);
             return ret;
         }
@@ -338,7 +337,7 @@ namespace System
             else if (o is bool && (bool)o)
                 return 1;
             else if (o.GetType().IsEnum)
-                return (byte)(int)o;
+                return (byte)Convert.ToInt64(o);
 
             byte.TryParse(o.ToSafeString(), out ret);
             return ret;

@@ -53,13 +53,14 @@ namespace Voodoo.MVC
 			if (!string.IsNullOrEmpty(sortExpression))
 			{
 				string decoration = string.Empty;
+				string currentSort = this.GridViewModel.PagingOptions.Sort.ToSafeString();
 
 				sortExpression = TextEncoder.Base64Encode(sortExpression);
 				sortExpression = sortExpression.Replace(" ", ":");
-				if (this.GridViewModel.PagingOptions.Sort.ToSafeString().Replace(" Desc,", ",")
-					.Replace(" Desc ", "") == sortExpression)
+				if (TextEncoder.Base64Encode(currentSort.Replace(" Desc,", ",")
+					.Replace(" Desc", "")) == sortExpression)
 				{
-					if (sortExpression.Contains(" Desc, ") || sortExpression.Contains(" Desc "))
+					if (currentSort.Contains(" Desc"))
 						decoration = "decoration='down'";
 					else decoration = "decoration='up'";
 				}
@@ -135,7 +136,7 @@ namespace Voodoo.MVC
         /// <returns>string</returns>
         public string GetHeaderValue()
         {
-            if (this.IsAdHoc) this.Label.ToSafeString();
+            if (this.IsAdHoc) return this.Label.ToSafeString();
 
             var value = GetName(this.Func);
             if (string.IsNullOrEmpty(this.Label)) value = this.DefaultLabel;

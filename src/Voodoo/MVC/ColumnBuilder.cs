@@ -58,8 +58,8 @@ namespace Voodoo.MVC
         {
             Column<T> col = new Column<T>();
             col.IsAdHoc = true;
-			col.AdHocFormat = link;
-            col.AdHocArgs = new object[] { };
+			col.AdHocFormat = "<a href='{0}'>{1}</a>";
+            col.AdHocArgs = new object[] { link, text };
             col.HasNoEncoding = true;
             Add(col);
             return col;

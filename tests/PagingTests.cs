@@ -37,7 +37,7 @@ namespace Voodoo.Tests
             Assert.Equal(3, options.CurrentPageNumber);
             Assert.False(options.IsFirstPage);
             Assert.True(options.IsLastPage);
-            Assert.Equal("Records 40 to 59 of 45", options.RecordsVerbiage);
+            Assert.Equal("Records 40 to 44 of 45", options.RecordsVerbiage);
             Assert.Equal(TextEncoder.Base64Encode("a b"), options.FilterBackingField);
             var copy = new PagingOptions(options);
             Assert.Equal(new object[] { 40, 20, 45, "a b", "/list", true }, new object[] { copy.StartRow, copy.PageSize, copy.TotalRecords, copy.Filter, copy.Path, copy.WithPaging });

@@ -46,9 +46,9 @@ namespace Voodoo {
 
         public string RecordsVerbiage {
             get {
-                // The end row is StartRow+PageSize-1 whatever TotalRecords is, e.g. StartRow 40,
-                // PageSize 20, TotalRecords 45 gives "Records 40 to 59 of 45".
-                return string.Format("Records {0} to {1} of {2}", this.StartRow, this.StartRow+this.PageSize-1, this.TotalRecords);
+                // The end row stops at the last record, e.g. StartRow 40, PageSize 20,
+                // TotalRecords 45 gives "Records 40 to 44 of 45".
+                return string.Format("Records {0} to {1} of {2}", this.StartRow, Math.Min(this.StartRow+this.PageSize, this.TotalRecords)-1, this.TotalRecords);
             }
         }
         public int TotalPages {

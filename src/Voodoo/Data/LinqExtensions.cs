@@ -136,7 +136,7 @@ namespace Voodoo.Data
 			if (first == null) 
 				return second; 
 			else
-				return first.Compose(second, Expression.And);
+				return first.Compose(second, Expression.AndAlso);
 
 		}
 
@@ -155,7 +155,7 @@ namespace Voodoo.Data
 			if (first == null)
 				return second;
 			else 
-				return first.Compose(second, Expression.Or);
+				return first.Compose(second, Expression.OrElse);
 
 		}
     }

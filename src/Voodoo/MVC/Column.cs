@@ -57,8 +57,7 @@ namespace Voodoo.MVC
 
 				sortExpression = TextEncoder.Base64Encode(sortExpression);
 				sortExpression = sortExpression.Replace(" ", ":");
-				if (TextEncoder.Base64Encode(currentSort.Replace(" Desc,", ",")
-					.Replace(" Desc", "")) == sortExpression)
+				if (TextEncoder.Base64Encode(currentSort.Replace(" Desc", "")) == sortExpression)
 				{
 					if (currentSort.Contains(" Desc"))
 						decoration = "decoration='down'";

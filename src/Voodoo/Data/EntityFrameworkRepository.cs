@@ -17,9 +17,9 @@ namespace Voodoo.Data
     /// Generic repository pattern
     /// </summary>
     /// <typeparam name="TEntity"></typeparam>
-    /// <typeparam name="TObjectConetxt"></typeparam>
-    public class EntityFrameworkRepository<TEntity, TObjectConetxt> : IRepository<TEntity>
-        where TObjectConetxt : ObjectContext
+    /// <typeparam name="TObjectContext"></typeparam>
+    public class EntityFrameworkRepository<TEntity, TObjectContext> : IRepository<TEntity>
+        where TObjectContext : ObjectContext
         where TEntity : class, new()
     {
         /// <summary>
@@ -29,7 +29,7 @@ namespace Voodoo.Data
         protected static TEntity instance = new TEntity();
         private ObjectSet<TEntity> _objectSet;
 
-        #region Properies
+        #region Properties
         /// <summary>
         /// Intializing fx for IsNew
         /// </summary>
@@ -59,7 +59,7 @@ namespace Voodoo.Data
 
         protected IUnitOfWork _unitOfWork { get; set; }
 
-        protected TObjectConetxt ctx { get; set; }
+        protected TObjectContext ctx { get; set; }
         protected string EntitySetName
         {
             get
@@ -123,7 +123,7 @@ namespace Voodoo.Data
 
         #region Constructors
 
-        public EntityFrameworkRepository(TObjectConetxt context)
+        public EntityFrameworkRepository(TObjectContext context)
         {
             ctx = context;
         }

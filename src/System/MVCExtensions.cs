@@ -64,7 +64,7 @@ namespace System
         }
 
         /// <summary>
-        /// 来自字符串中的Json。
+        /// Reads an object of target's type from a JSON string.
         /// </summary>
         /// <param name="target"></param>
         /// <param name="json"></param>

@@ -224,13 +224,13 @@ namespace System
         [DebuggerStepThrough]
         public static DateTime ToSafeDate(this object o)
         {
-            DateTime ret = new DateTime(1899, 12, 31);
+            DateTime ret = EmptyDate;
             if (o != null)
             {
                 DateTime.TryParse(o.ToSafeString(), out ret);
                 // A failed parse sets ret to MinValue, which is mapped to the empty date.
                 if (ret == DateTime.MinValue)
-                    ret = new DateTime(1899, 12, 31);
+                    ret = EmptyDate;
             }
             return ret;
         }

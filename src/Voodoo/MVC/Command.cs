@@ -77,8 +77,7 @@ namespace Voodoo.MVC
         public Command()
         {
             this.HasAjax = false;
-            // Same text as Formats.StandardFormat.
-            this.Format = "<a href='{0}' {1} >{2}</a>";
+            this.Format = Formats.StandardFormat;
             this.WantsAjaxification = false;
             this.ForcesValidation = false;
         }

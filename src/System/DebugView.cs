@@ -24,7 +24,7 @@ namespace System {
             // in this one.
             objectList = new List<int>();
             if (myObject == null)
-                print(("NULL"));
+                print("NULL");
             else {
                 Type myType = myObject.GetType();
                 List<string> ls = GetValues(myType, string.Empty, myObject);
@@ -45,17 +45,16 @@ namespace System {
             }
             var list = new List<string>();
             foreach (var pi in t.GetProperties()) {
-                PropertyInfo subPi = pi;
-                Type memberType = subPi.PropertyType;
+                Type memberType = pi.PropertyType;
                 // Non-primitive properties are walked recursively, except types whose full name
                 // mentions system.data.metadata.
-                if (!memberType.isPrimitive() && !subPi.PropertyType.ToString().ToLower().Contains("system.data.metadata")) {
+                if (!memberType.isPrimitive() && !memberType.ToString().ToLower().Contains("system.data.metadata")) {
                     // A getter or nested walk that throws drops only that branch; the walk
                     // continues with the next property.
                     object member = null;
                     try {
                         if (o != null)
-                            list.AddRange(GetValues(memberType, prefix + subPi.Name + ".", member = subPi.GetValue(o, null)));
+                            list.AddRange(GetValues(memberType, prefix + pi.Name + ".", member = pi.GetValue(o, null)));
                     }
                     catch {
                     }
@@ -69,7 +68,7 @@ namespace System {
                         if (collection != null)
                             list.Add(collection.GetType().ToString());
                         foreach (object subObject in collection) {
-                            list.AddRange(GetValues(subObject.GetType(), prefix + subPi.Name + string.Format("[{0}].", i), subObject));
+                            list.AddRange(GetValues(subObject.GetType(), prefix + pi.Name + string.Format("[{0}].", i), subObject));
                             i++;
                         }
                     }
@@ -80,11 +79,11 @@ namespace System {
                     object value = null;
                     string valueString = "NULL";
                     if (o != null)
-                        value = subPi.GetValue(o, null);
+                        value = pi.GetValue(o, null);
                     if (value != null)
                         valueString = value.ToString();
 
-                    list.Add(prefix + subPi.Name + "=" + valueString);
+                    list.Add(prefix + pi.Name + "=" + valueString);
                 }
             }
             return list;
@@ -115,8 +114,6 @@ namespace System {
         /// <PARAM name="objectType">The type of myObject.</PARAM>
         private static void Display(object myObject, Type objectType) {
 
-            bool bDisplay = true;
-
             // The type name prints before the cycle check, so a revisited object still shows its
             // type name.
             print(objectType.FullName);
@@ -128,15 +125,13 @@ namespace System {
             }
 
             if (myObject == null) {
-                print(("NULL"));
+                print("NULL");
 
             } else if (objectType.GetInterface("IEnumerable") != null) {
                 // If the item is a list or enumerable
 
-                int i = 0;
-                foreach (object o in ((IEnumerable)myObject)) {
+                foreach (object o in (IEnumerable)myObject) {
                     Display(o, o.GetType());
-                    i++;
                 }
 
             } else {
@@ -144,7 +139,6 @@ namespace System {
                 // Walk the primitive properties
                 ArrayList arrPrinted = new ArrayList();
                 PropertyInfo myPropInfo = null;
-                MemberInfo[] myArrayInfo = objectType.GetMembers();
 
                 foreach (MemberInfo myMemberInfo in objectType.GetMembers()) {
 
@@ -162,9 +156,8 @@ namespace System {
                             myPropInfo = (PropertyInfo)myMemberInfo;
                             // Value types and strings print inline. Other properties write "Name="
                             // and then recurse on the same line.
-                            if (!(bDisplay)
-                                || (myPropInfo.PropertyType.IsValueType)
-                                || (myPropInfo.PropertyType.Equals(typeof(string)))) {
+                            if (myPropInfo.PropertyType.IsValueType
+                                || myPropInfo.PropertyType.Equals(typeof(string))) {
                                 // Print the value without the details of child objects
                                 print(myPropInfo, myObject);
                             } else {

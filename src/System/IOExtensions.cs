@@ -70,8 +70,7 @@ namespace System
 			ser.WriteObject(xmlWriter, Obj);
 			xmlWriter.Close();
 			memStream.Close();
-			string xml = System.Text.Encoding.UTF8.GetString(memStream.ToArray());
-			return xml;
+			return System.Text.Encoding.UTF8.GetString(memStream.ToArray());
 		}
 
 		public static string FromFile(this string fileName)
@@ -126,8 +125,7 @@ namespace System
 			ser.Serialize(xmlWriter, Obj);
 			xmlWriter.Close();
 			memStream.Close();
-			string xml = System.Text.Encoding.UTF8.GetString(memStream.ToArray());
-			return xml;
+			return System.Text.Encoding.UTF8.GetString(memStream.ToArray());
 		}
 	}
 }

@@ -59,8 +59,7 @@ namespace System
             MemoryStream ms = new MemoryStream();
             serializer.WriteObject(ms, obj);
             // The serializer writes UTF-8.
-            string jsonString = Encoding.UTF8.GetString(ms.ToArray());
-            return jsonString;
+            return Encoding.UTF8.GetString(ms.ToArray());
         }
 
         /// <summary>

@@ -367,7 +367,7 @@ namespace System
         public static bool ToBoolean(this byte o)
         {
             // Zero maps to false and any other byte to true.
-            if (o == (byte)0)
+            if (o == 0)
                 return false;
             else
                 return true;

@@ -59,7 +59,7 @@ namespace Voodoo {
                     return 0;
                 // This rounds up: 45 records at 20 per page gives floor 2, and remainder 5 adds
                 // one page, so 3. 40 records give exactly 2.
-                int totalPages =Convert.ToInt32 ( Math.Floor((decimal) this.TotalRecords / (decimal)this.PageSize));
+                int totalPages =Convert.ToInt32 ( Math.Floor((decimal)this.TotalRecords / this.PageSize));
                 if (this.TotalRecords % this.PageSize !=0)
                     totalPages++;
 
@@ -163,9 +163,7 @@ namespace Voodoo {
 
         public static PagingOptions Default {
             get {
-                PagingOptions opt = new PagingOptions();
-
-                return opt;
+                return new PagingOptions();
             }
         }
     }

@@ -11,8 +11,7 @@ namespace Vodoo.Utility
         public static string Base64Encode(string data)
         {
             // Set up
-            byte[] bpData = new byte[data.Length];
-            bpData = System.Text.Encoding.UTF8.GetBytes(data);
+            byte[] bpData = System.Text.Encoding.UTF8.GetBytes(data);
 
             // Do the encoding
             var base64Data = Convert.ToBase64String(bpData);
@@ -38,9 +37,7 @@ namespace Vodoo.Utility
             int charCount = utf8Decode.GetCharCount(todecode_byte, 0, todecode_byte.Length);
             char[] decoded_char = new char[charCount];
             utf8Decode.GetChars(todecode_byte, 0, todecode_byte.Length, decoded_char, 0);
-            string result = new String(decoded_char);
-
-            return result;
+            return new String(decoded_char);
         }
     }
 }

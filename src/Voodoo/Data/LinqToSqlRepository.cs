@@ -175,8 +175,7 @@ namespace Voodoo.Data
         public virtual TEntity First(Expression<Func<TEntity, bool>> predicate = null, params Expression<Func<TEntity, object>>[] loadOptions)
         {
             TEntity returnEntity = null;
-            IQueryable<TEntity> items = ProcessLoadOptions(loadOptions);
-            IQueryable<TEntity> query = items;
+            IQueryable<TEntity> query = ProcessLoadOptions(loadOptions);
             if (predicate != null)
                 query = query.Where(predicate);
             returnEntity = query.FirstOrDefault();

@@ -115,7 +115,6 @@ namespace Voodoo.MVC
 
         public string Build()
         {
-            var width = string.Empty;
             if (this.Width == null)
                 this.Attributes.Add(new NameValuePair("style", string.Format("width:{0}%", this.GridViewModel.DefaultWidth)));
             else

@@ -42,8 +42,7 @@ namespace Voodoo.MVC
         /// </summary>
         public static ActionResultToken AjaxifyCall(ActionResultToken action)
         {
-            ActionResultToken ajaxToken = action.Copy().WithRouteValue("call", "ajax");
-            return ajaxToken;
+            return action.Copy().WithRouteValue("call", "ajax");
         }
         public HtmlHelper HtmlHelper { get; set; }
         protected string GetFillContainer(string container, string url)
@@ -183,8 +182,7 @@ namespace Voodoo.MVC
                     fAttributes.Add(new System.NameValuePair("onclick", onClick));
                 }
             }
-            string ret = this.GetFormat(fHref, this.GetHtmlAttributes(fAttributes), this.Text);
-            return ret;
+            return this.GetFormat(fHref, this.GetHtmlAttributes(fAttributes), this.Text);
         }
     }
 }

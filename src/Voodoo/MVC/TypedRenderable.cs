@@ -83,8 +83,7 @@ namespace Voodoo.MVC
 							var conv = new NullableConverter(theType);
 							theType = conv.UnderlyingType;
 						}
-						var o = Activator.CreateInstance(theType);
-						value = o;
+						value = Activator.CreateInstance(theType);
 					}
 				}
 				catch{}
@@ -117,7 +116,7 @@ namespace Voodoo.MVC
 						break;
 
 					case ExpressionType.ArrayIndex:
-						var bexpr = ((BinaryExpression)_exp);
+						var bexpr = (BinaryExpression)_exp;
 
 						var right = bexpr.Right;
 						var eRight = Expression.Lambda(right).Compile();
@@ -155,8 +154,7 @@ namespace Voodoo.MVC
 				}
 			}
 			items.Reverse();
-			var x = String.Join(string.Empty, items.ToArray());
-			return x;
+			return String.Join(string.Empty, items.ToArray());
 		}
 
 		protected string GetName(Expression expression)
@@ -176,7 +174,7 @@ namespace Voodoo.MVC
 						break;
 
 					case ExpressionType.ArrayIndex:
-						var bexpr = ((BinaryExpression)_exp);
+						var bexpr = (BinaryExpression)_exp;
 
 						var right = bexpr.Right;
 						var eRight = Expression.Lambda(right).Compile();
@@ -248,8 +246,7 @@ namespace Voodoo.MVC
 						body = lambdaExpression.Body;
 						break;
 					case ExpressionType.MemberAccess:
-						var me = ((MemberExpression)body).Member as PropertyInfo;
-						return me;
+						return ((MemberExpression)body).Member as PropertyInfo;
 					default:
 						shouldExit = true;
 						break;

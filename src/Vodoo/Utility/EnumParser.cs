@@ -36,8 +36,8 @@ namespace Vodoo.Utility
                 if (iValue != 0)
                 {
                     // Values are read as int, so this path only suits int-based enums.
-                    var typeOfArray = Enum.GetValues(typeof(T)).ToArray<int>();
-                    if (typeOfArray.Contains(iValue))
+                    var values = Enum.GetValues(typeof(T)).ToArray<int>();
+                    if (values.Contains(iValue))
                     {
                         result = (T)Enum.ToObject(typeof(T), iValue);
                         return true;

@@ -76,8 +76,8 @@ namespace Voodoo.MVC
 				{ 
 					if (expression.Body is UnaryExpression)
 					{
-						var type = ((UnaryExpression)expression.Body).Operand as MemberExpression;
-						var theType = type.Type;
+						var member = ((UnaryExpression)expression.Body).Operand as MemberExpression;
+						var theType = member.Type;
 						if (IsNullableType(theType))
 						{
 							var conv = new NullableConverter(theType);

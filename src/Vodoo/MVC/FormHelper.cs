@@ -99,7 +99,7 @@ namespace Vodoo.MVC
 
             if (matchedAction != null)
             {
-                string[] parts = new string[] { };
+                string[] parts;
 
                 this.Action = (SubmitAction)Enum.Parse(typeof(SubmitAction), key);
 

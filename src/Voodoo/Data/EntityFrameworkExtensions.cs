@@ -11,7 +11,7 @@ namespace Voodoo.Data
     {
         public static void SetObjectState(this System.Data.Objects.ObjectContext ctx, object entity, int id)
         {
-            ctx.SetObjectState(entity, id.ToSafeLong());
+            ctx.SetObjectState(entity, (long)id);
         }
         public static void SetObjectState(this System.Data.Objects.ObjectContext ctx, object entity, long id)
         {

@@ -217,13 +217,11 @@ namespace Voodoo.Data
         /// <returns></returns>
         public virtual TEntity First(Expression<Func<TEntity, bool>> predicate = null, params Expression<Func<TEntity, object>>[] loadOptions)
         {
-            TEntity returnEntity = null;
             var query = ProcessLoadOptions(loadOptions);
             IQueryable<TEntity> items = query;
             if (predicate != null)
                 items = items.Where(predicate);
-            returnEntity = items.FirstOrDefault();
-            return returnEntity;
+            return items.FirstOrDefault();
         }
         /// <summary>
         /// Returns the top unique record count for items with the predicate specified

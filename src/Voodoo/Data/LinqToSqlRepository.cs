@@ -174,12 +174,10 @@ namespace Voodoo.Data
         /// <returns></returns>
         public virtual TEntity First(Expression<Func<TEntity, bool>> predicate = null, params Expression<Func<TEntity, object>>[] loadOptions)
         {
-            TEntity returnEntity = null;
             IQueryable<TEntity> query = ProcessLoadOptions(loadOptions);
             if (predicate != null)
                 query = query.Where(predicate);
-            returnEntity = query.FirstOrDefault();
-            return returnEntity;
+            return query.FirstOrDefault();
         }
         /// <summary>
         /// Returns the top unique record count for items with the predicate specified

@@ -152,8 +152,7 @@ namespace Voodoo.MVC
             {
                 if (this.CommandAction != null)
                 {
-                    var tkn = this.CommandAction(currentDataSource);
-                    this.Command.Action = tkn;
+                    this.Command.Action = this.CommandAction(currentDataSource);
                 }
                 this.ActualValue = this.Command.ToString();
             }

@@ -156,7 +156,6 @@ namespace Voodoo.MVC
         }
         public override string ToString()
         {
-            string fLinkText = this.Format;
             string fHref = string.Empty;
             string fOnClick = string.Empty;
             // Works on a copy of Attributes, so the onclick added below never lands in the

@@ -217,8 +217,7 @@ namespace Voodoo.Data
         /// <returns></returns>
         public virtual TEntity First(Expression<Func<TEntity, bool>> predicate = null, params Expression<Func<TEntity, object>>[] loadOptions)
         {
-            var query = ProcessLoadOptions(loadOptions);
-            IQueryable<TEntity> items = query;
+            IQueryable<TEntity> items = ProcessLoadOptions(loadOptions);
             if (predicate != null)
                 items = items.Where(predicate);
             return items.FirstOrDefault();
